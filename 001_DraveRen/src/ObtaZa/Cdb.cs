@@ -10,6 +10,7 @@ using System.Threading;
 
 using Melvitia.Types;
 using Melvitia.Utils;
+using ConvertUtils = Melvitia.Utils.ConvertUtils;
 using Melvitia.StringUtils;
 
 namespace Melvitia.ObtaZa

@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Data.Common;
 using Melvitia.Types;
 using System.IO.Compression;
-using Melvitia.Common;
 using Melvitia.StringUtils;
 using Melvitia.Exceptions;
 
@@ -16,6 +15,12 @@ namespace Melvitia.ObtaZa
 {
     public class CdbContext : DbContext
     {
+        static CdbContext()
+        {
+            // the schema is laid by Cdb.UpgradeDB, EF must not initialize (nor check) the database
+            Database.SetInitializer<CdbContext>(null);
+        }
+
         public CdbContext(string connString)
           : base(connString)
         {

@@ -2,6 +2,15 @@ using System;
 
 namespace Melvitia.ObtaZa
 {
+    public enum CheckConnectionToDatabaseResultEnum
+    {
+        DbNotExistsOrNoRights,
+        DbIsSystem,
+        DbIsAccesibleButInsufficientRights,
+        DbIsReadAccesible,
+        DbIsReadWriteAccesible
+    }
+
     public static class CheckConnectionToDatabaseResultEnumExtensions
     {
         public static string ToFriendlyString(this CheckConnectionToDatabaseResultEnum me)

@@ -2,6 +2,14 @@ using System;
 
 namespace Melvitia.ObtaZa
 {
+    public enum CheckConnectionToSqlServerResultEnum
+    {
+        Ok,
+        UnableToLogIn,
+        DBServerUnreachable,
+        OldNotSupportedVersionOfSQLServer
+    }
+
     public static class CheckConnectionToSqlServerResultEnumExtensions
     {
         public static string ToFriendlyString(this CheckConnectionToSqlServerResultEnum me)

@@ -2,6 +2,16 @@ using System;
 
 namespace Melvitia.ObtaZa
 {
+    public enum CheckObtaZaResultEnum
+    {
+        EmptyDb,
+        UnknownDb,
+        CorruptedObtaZa,
+        AppVerNewerThenDBVer,
+        AppVerOlderThenDBVer,
+        IsObtaZaWithSameAppVerDbVer
+    }
+
     public static class CheckObtaZaResultEnumExtensions
     {
         public static string ToFriendlyString(this CheckObtaZaResultEnum me)

@@ -2,6 +2,13 @@ using System;
 
 namespace Melvitia.ObtaZa
 {
+    public enum CheckServiceabilityResult
+    {
+        unavailable,
+        availableForReadOnly,
+        availableForReadWrite
+    }
+
     public static class CheckServiceabilityResultExtensions
     {
         public static string ToFriendlyString(this CheckServiceabilityResult me)

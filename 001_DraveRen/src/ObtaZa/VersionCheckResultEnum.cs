@@ -1,0 +1,9 @@
+namespace Melvitia.ObtaZa
+{
+  public enum VersionCheckResultEnum
+  {
+    AppVerOlderThenDbVer,
+    Equals,
+    AppVerNewerThenDbVer
+  }
+}

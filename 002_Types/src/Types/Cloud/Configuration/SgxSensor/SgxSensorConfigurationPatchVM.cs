@@ -1,0 +1,6 @@
+namespace Melvitia.Types.Cloud.Configuration.SgxSensor
+{
+    public class SgxSensorConfigurationPatchVM : ConfigurationVM
+    {
+    }
+}

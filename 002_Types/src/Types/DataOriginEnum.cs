@@ -1,0 +1,6 @@
+namespace Melvitia.Types
+{
+    public enum DataOriginEnum
+    {
+    }
+}
