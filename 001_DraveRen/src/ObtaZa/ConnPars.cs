@@ -9,10 +9,10 @@ namespace Melvitia.ObtaZa
   public class ConnPars
   {
     public ServerTypeEnum ServerType { get; set; }
-    public string Server { get; set; }
+    public string Server { get; set; } = string.Empty;
     public bool OSAuth { get; set; }
-    public string User { get; set; }
-    public string Password { get; set; }
-    public string Database { get; set; }
+    public string User { get; set; } = string.Empty;
+    public string Password { get; set; } = string.Empty;
+    public string Database { get; set; } = string.Empty;
   }
 }
