@@ -168,14 +168,12 @@ namespace SqlServerStandIn
       {
         if ((p[25] & 0x80) != 0 || !State.Logins.TryGetValue(user, out var login) || login.Password != Encoding.Unicode.GetString(password))
         {
-          w.Error(18456, 14, $"Login failed for user '{user}'.");
-          w.Done(0xFD, 0x02, 0);
+          w.Fail(new SqlError(18456, $"Login failed for user '{user}'.", 14), 0xFD);
           return packetSize;
         }
         if (!State.Databases.TryGetValue(database == "" ? "master" : database, out var db) || !db.CanOpen(login))
         {
-          w.Error(4060, 11, $"Cannot open database \"{database}\" requested by the login. The login failed.");
-          w.Done(0xFD, 0x02, 0);
+          w.Fail(new SqlError(4060, $"Cannot open database \"{database}\" requested by the login. The login failed.", 11), 0xFD);
           return packetSize;
         }
         session.Login = login;
@@ -199,9 +197,7 @@ namespace SqlServerStandIn
       }
       catch (Exception e)
       {
-        var error = e as SqlError ?? new SqlError(50000, e.Message);
-        w.Error(error.Number, error.Class, error.Message);
-        w.Done(0xFD, 0x02, 0);
+        w.Fail(e as SqlError ?? new SqlError(50000, e.Message), 0xFD);
       }
     }
 
@@ -251,9 +247,7 @@ namespace SqlServerStandIn
       }
       catch (Exception e)
       {
-        var error = e as SqlError ?? new SqlError(50000, e.Message);
-        w.Error(error.Number, error.Class, error.Message);
-        w.Done(0xFE, 0x02, 0);
+        w.Fail(e as SqlError ?? new SqlError(50000, e.Message), 0xFE);
       }
     }
 
@@ -272,8 +266,7 @@ namespace SqlServerStandIn
       }
       else
       {
-        w.Error(3971, 16, "The SQL Server stand-in does not know this transaction request.");
-        w.Done(0xFD, 0x02, 0);
+        w.Fail(new SqlError(3971, "The SQL Server stand-in does not know this transaction request."), 0xFD);
         return;
       }
       w.Done(0xFD, 0, 0);
@@ -361,18 +354,20 @@ namespace SqlServerStandIn
         Write(count);
       }
 
-      public void Error(int number, byte @class, string message)
+      // an ERROR token and the DONE that ends the request with its error flag
+      public void Fail(SqlError error, byte doneToken)
       {
         var body = new TokenWriter();
-        body.Write(number);
+        body.Write(error.Number);
         body.Write((byte)1);
-        body.Write(@class);
-        body.Write((ushort)message.Length);
-        body.Write(Encoding.Unicode.GetBytes(message));
+        body.Write(error.Class);
+        body.Write((ushort)error.Message.Length);
+        body.Write(Encoding.Unicode.GetBytes(error.Message));
         body.BVarChar("SqlServerStandIn");
         body.BVarChar("");
         body.Write(1);
         Token(0xAA, body.ToArray());
+        Done(doneToken, 0x02, 0);
       }
 
       public void EnvChange(byte type, string newValue, string oldValue)
