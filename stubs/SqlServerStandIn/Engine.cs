@@ -100,7 +100,7 @@ namespace SqlServerStandIn
         state.Databases[m.Groups[1].Value] = new Database(m.Groups[1].Value);
         return new StatementResult();
       });
-      yield return (@"create user {N} (?:for|from) login {N}", (s, m, vars) =>
+      yield return (@"create user {N} for login {N}", (s, m, vars) =>
       {
         if (!state.Logins.ContainsKey(m.Groups[2].Value)) { throw new SqlError(15007, $"'{m.Groups[2].Value}' is not a valid login or you do not have permission."); }
         if (s.Database.Users.ContainsKey(m.Groups[1].Value)) { throw new SqlError(15023, $"User, group, or role '{m.Groups[1].Value}' already exists in the current database."); }
@@ -170,16 +170,14 @@ namespace SqlServerStandIn
         var counts = new[] { SchemaRows(s, "tables").Count(), SchemaRows(s, "routines").Count() }.Distinct();
         return new StatementResult { Set = ResultSet.Of("", Column.Int, counts.Sum()) };
       });
-      yield return (@"select count\(\*\) from information_schema\.(tables|routines)(?: where (.+))?", (s, m, vars) =>
+      yield return (@"select count\(\*\) from information_schema\.routines where (.+)", (s, m, vars) =>
       {
-        var rows = SchemaRows(s, m.Groups[1].Value.ToLowerInvariant());
-        if (m.Groups[2].Success)
+        var rows = SchemaRows(s, "routines");
+        foreach (var c in Regex.Split(m.Groups[1].Value, " and ", RegexOptions.IgnoreCase).Select(c => Regex.Match(c, @"^(\w+) ?= ?" + V + "$", RegexOptions.IgnoreCase)))
         {
-          foreach (Match c in Regex.Matches(m.Groups[2].Value, @"(?:^| and )(\w+) ?= ?" + V, RegexOptions.IgnoreCase))
-          {
-            var value = Value(c.Groups[2].Value, vars) as string;
-            rows = rows.Where(r => r.TryGetValue(c.Groups[1].Value.ToUpperInvariant(), out var v) && string.Equals(v, value, StringComparison.OrdinalIgnoreCase)).ToList();
-          }
+          if (!c.Success) { throw new SqlError(102, $"Incorrect syntax near '{m.Groups[1].Value}'.", 15); }
+          var value = Value(c.Groups[2].Value, vars) as string;
+          rows = rows.Where(r => r.TryGetValue(c.Groups[1].Value.ToUpperInvariant(), out var v) && string.Equals(v, value, StringComparison.OrdinalIgnoreCase)).ToList();
         }
         return new StatementResult { Set = ResultSet.Of("", Column.Int, rows.Count()) };
       });
@@ -364,9 +362,7 @@ namespace SqlServerStandIn
         .Where(o => view == "routines" ? o.Value == "PROCEDURE" || o.Value == "FUNCTION" : o.Value == "TABLE" || o.Value == "VIEW")
         .Select(o => new Dictionary<string, string>
         {
-          ["ROUTINE_TYPE"] = o.Value, ["TABLE_TYPE"] = o.Value == "TABLE" ? "BASE TABLE" : o.Value,
-          ["ROUTINE_SCHEMA"] = o.Key.Split('.')[0], ["TABLE_SCHEMA"] = o.Key.Split('.')[0],
-          ["ROUTINE_NAME"] = o.Key.Split('.')[1], ["TABLE_NAME"] = o.Key.Split('.')[1]
+          ["ROUTINE_TYPE"] = o.Value, ["ROUTINE_SCHEMA"] = o.Key.Split('.')[0], ["ROUTINE_NAME"] = o.Key.Split('.')[1]
         });
     }
 

@@ -279,7 +279,7 @@ namespace SqlServerStandIn
       {
         case 0x26: case 0x68: case 0x6D: case 0x6F: // INTN, BITN, FLTN, DATETIMN
           return new[] { type, r.ReadByte() };
-        case 0xA7: case 0xAF: case 0xE7: case 0xEF: // (N)VARCHAR, (N)CHAR
+        case 0xA7: case 0xE7: // VARCHAR, NVARCHAR
           return new[] { type }.Concat(r.ReadBytes(7)).ToArray();
         case 0xA5: case 0xAD: // VARBINARY, BINARY
           return new[] { type }.Concat(r.ReadBytes(2)).ToArray();
@@ -303,8 +303,7 @@ namespace SqlServerStandIn
         {
           case 0x68: return data[0] != 0;
           case 0x6D: return data.Length == 4 ? (object)BitConverter.ToSingle(data, 0) : BitConverter.ToDouble(data, 0);
-          case 0x6F: return data.Length == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(data, 0)).AddMinutes(BitConverter.ToUInt16(data, 2))
-                                             : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(data, 0)).AddMilliseconds(BitConverter.ToUInt32(data, 4) * 10 / 3.0);
+          case 0x6F: return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(data, 0)).AddMilliseconds(BitConverter.ToUInt32(data, 4) * 10 / 3.0);
           default: return data.Length == 8 ? BitConverter.ToInt64(data, 0) : data.Length == 4 ? BitConverter.ToInt32(data, 0) : data.Length == 2 ? BitConverter.ToInt16(data, 0) : (object)(int)data[0];
         }
       }
@@ -328,8 +327,8 @@ namespace SqlServerStandIn
       if (data == null) { return null; }
       switch (typeInfo[0])
       {
-        case 0xE7: case 0xEF: case 0x63: return Encoding.Unicode.GetString(data);
-        case 0xA7: case 0xAF: case 0x23: return Encoding.Latin1.GetString(data);
+        case 0xE7: case 0x63: return Encoding.Unicode.GetString(data);
+        case 0xA7: case 0x23: return Encoding.Latin1.GetString(data);
         default: return data;
       }
     }
@@ -456,16 +455,8 @@ namespace SqlServerStandIn
           case 0xE7:
           case 0xA7:
             var bytes = value == null ? null : (typeInfo[0] == 0xE7 ? Encoding.Unicode : Encoding.Latin1).GetBytes(Convert.ToString(value));
-            if (BitConverter.ToUInt16(typeInfo, 1) == 0xFFFF)
-            {
-              Write(bytes == null ? ulong.MaxValue : (ulong)bytes.Length);
-              if (bytes != null) { Write(bytes.Length); Write(bytes); Write(0); }
-            }
-            else
-            {
-              Write(bytes == null ? (ushort)0xFFFF : (ushort)bytes.Length);
-              if (bytes != null) { Write(bytes); }
-            }
+            Write(bytes == null ? (ushort)0xFFFF : (ushort)bytes.Length);
+            if (bytes != null) { Write(bytes); }
             break;
           default:
             throw new NotSupportedException($"The SQL Server stand-in cannot send TDS type 0x{typeInfo[0]:X2}.");
