@@ -96,6 +96,7 @@ namespace SqlServerStandIn
       });
       yield return (@"create database {N}", (s, m, vars) =>
       {
+        if (s.TranId != 0) { throw new SqlError(226, "CREATE DATABASE statement not allowed within multi-statement transaction."); }
         if (state.Databases.ContainsKey(m.Groups[1].Value)) { throw new SqlError(1801, $"Database '{m.Groups[1].Value}' already exists. Choose a different database name."); }
         state.Databases[m.Groups[1].Value] = new Database(m.Groups[1].Value);
         return new StatementResult();
@@ -199,6 +200,7 @@ namespace SqlServerStandIn
         new StatementResult { Set = ResultSet.Of("name", Column.NVarChar, state.Databases.Keys.OrderBy(n => n, StringComparer.OrdinalIgnoreCase).ToArray()) });
       yield return (@"backup database (?:" + V + "|" + N + @") to disk ?= ?{V} with format", (s, m, vars) =>
       {
+        if (s.TranId != 0) { throw new SqlError(3021, "Cannot perform a backup or restore operation within a transaction."); }
         string name = m.Groups[1].Success ? (string)Value(m.Groups[1].Value, vars) : m.Groups[2].Value;
         if (name == null || !state.Databases.TryGetValue(name, out var db)) { throw new SqlError(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly."); }
         state.RunningBackups[s.Spid] = 0;

@@ -652,7 +652,7 @@ namespace Melvitia.ObtaZa
         BackgroundWorker bw = new BackgroundWorker();
         bw.DoWork += (s, e) =>
         {
-          ctx.Database.ExecuteSqlCommand(System.Data.Entity.TransactionalBehavior.EnsureTransaction,
+          ctx.Database.ExecuteSqlCommand(System.Data.Entity.TransactionalBehavior.DoNotEnsureTransaction,
                                        "BACKUP DATABASE @database TO DISK = @file WITH FORMAT",
                                        new SqlParameter("@database", (object)database ?? DBNull.Value),
                                        new SqlParameter("@file", (object)file ?? DBNull.Value));
