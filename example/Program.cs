@@ -24,9 +24,9 @@ namespace Melvitia.Example
       ConnPars Pars(string database, string user, string password) =>
         new ConnPars { Server = args[0], User = user, Password = password, Database = database };
 
-      // a database and two logins (true: CREATE DATABASE must be sent without a transaction)
+      // a database and two logins (no transaction asked for: CREATE DATABASE must be sent without one)
       new Cdb(Pars("master", "sa", args[1])).ExecuteStoreCommand(
-        $"CREATE DATABASE {Database}; CREATE LOGIN example_writer WITH PASSWORD = 'Writer-Pw1'; CREATE LOGIN example_reader WITH PASSWORD = 'Reader-Pw1'", true);
+        $"CREATE DATABASE {Database}; CREATE LOGIN example_writer WITH PASSWORD = 'Writer-Pw1'; CREATE LOGIN example_reader WITH PASSWORD = 'Reader-Pw1'");
       var sa = new Cdb(Pars(Database, "sa", args[1]));
       sa.ExecuteStoreCommand("CREATE USER example_writer FOR LOGIN example_writer; ALTER ROLE dldb_reader ADD MEMBER example_writer; ALTER ROLE dldb_writer ADD MEMBER example_writer;" +
                              "CREATE USER example_reader FOR LOGIN example_reader; ALTER ROLE dldb_reader ADD MEMBER example_reader");

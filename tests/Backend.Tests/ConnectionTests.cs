@@ -65,7 +65,7 @@ namespace Backend.Tests
         [Fact]
         public void CheckConnectionToDatabaseResults()
         {
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE conn_db", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE conn_db");
             Assert.Equal(CheckConnectionToDatabaseResultEnum.DbIsReadWriteAccesible, standIn.Sa("conn_db").CheckConnectionToDatabase());
             Assert.Equal(CheckConnectionToDatabaseResultEnum.DbNotExistsOrNoRights, standIn.Sa("no_such_db").CheckConnectionToDatabase());
             Assert.Equal(CheckConnectionToDatabaseResultEnum.DbIsSystem, standIn.Sa("msdb").CheckConnectionToDatabase());
@@ -101,7 +101,7 @@ namespace Backend.Tests
         [Fact]
         public void UsersAndRoles()
         {
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE roles_db", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE roles_db");
             standIn.LoginWithRoles("roles_db", "roles_reader", "dldb_reader");
             standIn.LoginWithRoles("roles_db", "roles_writer", "dldb_reader", "dldb_writer");
             standIn.LoginWithRoles("roles_db", "roles_onlywriter", "dldb_writer");
@@ -120,7 +120,7 @@ namespace Backend.Tests
         [Fact]
         public void EnumerateDatabasesListsThemAll()
         {
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE enum_db", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE enum_db");
             var names = standIn.Sa("enum_db").EnumerateDatabases();
             Assert.Contains("enum_db", names);
             Assert.Contains("master", names);

@@ -24,11 +24,11 @@ namespace Backend.Tests
         [Fact]
         public void CheckObtaZaResults()
         {
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE obtaza_empty", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE obtaza_empty");
             Assert.Equal(CheckObtaZaResultEnum.EmptyDb, standIn.Sa("obtaza_empty").CheckObtaZa());
             Assert.Equal(CheckObtaZaResultEnum.UnknownDb, standIn.NewDatabase("obtaza_unknown").CheckObtaZa());
 
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE obtaza_corrupted", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE obtaza_corrupted");
             standIn.Sa("obtaza_corrupted").ExecuteStoreCommand("CREATE PROCEDURE [dbo].[procVerifyAllObjects] @version_major int, @version_minor int, " +
                                                               "@all_exists bit OUTPUT, @keys_ok bit OUTPUT, @version_check_result int OUTPUT AS RETURN 0");
             Assert.Equal(CheckObtaZaResultEnum.CorruptedObtaZa, standIn.Sa("obtaza_corrupted").CheckObtaZa());
@@ -57,7 +57,7 @@ namespace Backend.Tests
                 Assert.Equal((16, 1), (major, minor));
             }
 
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE version_none", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE version_none");
             var e = Assert.Throws<CdbModelException>(() => standIn.Sa("version_none").GetVersion());
             Assert.Contains("Invalid object name 'keyVersion'", e.Message);
         }
@@ -75,11 +75,11 @@ namespace Backend.Tests
             Assert.Equal("4.1", cdb.GetVersion().ToString());
             Assert.ThrowsAny<Exception>(() => cdb.ExecuteStoreCommand("DROP DATABASE exec_db"));
 
-            // false wraps the command in a transaction, where SQL Server refuses CREATE DATABASE; true sends it without one
-            var refused = Assert.Throws<SqlException>(() => standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE exec_created"));
+            // true wraps the command in a transaction, where SQL Server refuses CREATE DATABASE; false (the default) sends it without one
+            var refused = Assert.Throws<SqlException>(() => standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE exec_created", true));
             Assert.Equal(226, refused.Number);
             Assert.False(standIn.Server.State.Databases.ContainsKey("exec_created"));
-            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE exec_created", true);
+            standIn.Sa("master").ExecuteStoreCommand("CREATE DATABASE exec_created");
             Assert.True(standIn.Server.State.Databases.ContainsKey("exec_created"));
         }
 

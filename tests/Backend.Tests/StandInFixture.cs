@@ -32,7 +32,7 @@ namespace Backend.Tests
         // a database at version 0.0, its keyVersion made with ExecuteStoreCommand
         public Cdb NewDatabase(string name)
         {
-            Sa("master").ExecuteStoreCommand("CREATE DATABASE " + name, true);
+            Sa("master").ExecuteStoreCommand("CREATE DATABASE " + name);
             var cdb = Sa(name);
             cdb.ExecuteStoreCommand("CREATE TABLE keyVersion (version_order int, major int, minor int);" +
                                     "INSERT INTO keyVersion (version_order, major, minor) VALUES (1, 0, 0)");

@@ -130,6 +130,14 @@ namespace Backend.Tests
             Assert.Equal(-1000001004.0, sent.Parameters["value_min"]);
             Assert.Equal(-1000001001.0, sent.Parameters["value_max"]);
             Assert.Equal(3, sent.Parameters["phys_chan_number"]);
+
+            // a sample without its minimum and maximum: they are sent as NULL, as by the other procedures
+            using (var ctx = Cdb.CreateCdbContext(standIn.Pars("online_db")))
+            {
+                ctx.procInsertOnlineMulDataToTmp(false, 3, 1, "t3", null, null, 1, null, null, Value(21), null, null, false, false, false);
+            }
+            Assert.Equal(21.0, LastCall("online_db").Parameters["value"]);
+            Assert.Null(LastCall("online_db").Parameters["value_min"]);
         }
 
         [Fact]

@@ -433,10 +433,10 @@ namespace Melvitia.ObtaZa
         ctx.Database.CommandTimeout = commandTimeout;
         ctx.Configuration.LazyLoadingEnabled = false;
         System.Data.Entity.TransactionalBehavior transactionalBehavior = 
-          System.Data.Entity.TransactionalBehavior.EnsureTransaction;
+          System.Data.Entity.TransactionalBehavior.DoNotEnsureTransaction;
         if (ensureTransaction)
         {
-          transactionalBehavior = System.Data.Entity.TransactionalBehavior.DoNotEnsureTransaction;
+          transactionalBehavior = System.Data.Entity.TransactionalBehavior.EnsureTransaction;
         }
         return ctx.Database.ExecuteSqlCommand(transactionalBehavior, sql);
       }

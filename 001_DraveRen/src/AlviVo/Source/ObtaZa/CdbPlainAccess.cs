@@ -928,9 +928,9 @@ namespace Melvitia.ObtaZa
                     SqlParameter paramdecimal_places = new SqlParameter("@decimal_places", SqlDbType.TinyInt) { Value = decimal_places };
                     SqlParameter parambin_desc_0 = new SqlParameter("@bin_desc_0", SqlDbType.VarChar) { Value = bin_desc_0 ?? (object)DBNull.Value };
                     SqlParameter parambin_desc_1 = new SqlParameter("@bin_desc_1", SqlDbType.VarChar) { Value = bin_desc_1 ?? (object)DBNull.Value };
-                    SqlParameter paramvalue = new SqlParameter("@value", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value) };
-                    SqlParameter paramvalue_min = new SqlParameter("@value_min", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value_min) };
-                    SqlParameter paramvalue_max = new SqlParameter("@value_max", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value_max) };
+                    SqlParameter paramvalue = new SqlParameter("@value", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value) ?? (object)DBNull.Value };
+                    SqlParameter paramvalue_min = new SqlParameter("@value_min", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value_min) ?? (object)DBNull.Value };
+                    SqlParameter paramvalue_max = new SqlParameter("@value_max", SqlDbType.Float) { Value = Cdb.FloatAndStateToDBDouble(value_max) ?? (object)DBNull.Value };
                     SqlParameter paramstate = new SqlParameter("@state", SqlDbType.Bit) { Value = state };
                     SqlParameter paramalarm_1 = new SqlParameter("@alarm_1", SqlDbType.Bit) { Value = alarm_1 };
                     SqlParameter paramalarm_2 = new SqlParameter("@alarm_2", SqlDbType.Bit) { Value = alarm_2 };
