@@ -150,12 +150,12 @@ namespace Melvitia.ObtaZa
     public CheckConnectionToSqlServerResultEnum CheckConnectionToSqlServer()
     {
       ClearConnectionPool();
-      using (var ctx = new CdbContext(connStrWithoutDatabase))
+      using (var ctx = new CdbContext(new SqlConnectionStringBuilder(connStrWithoutDatabase) { ConnectTimeout = 3 }.ConnectionString))
       {
         try
         {
-          // pro zkraceni timeoutu CommandTimeout nastavim. Po ukonceni ConnectionTimeout obnovim.
-          var originalCommandTimeout = ctx.Database.Connection.ConnectionTimeout;
+          // pro zkraceni timeoutu ConnectTimeout (v connection stringu) a CommandTimeout nastavim. Po ukonceni CommandTimeout obnovim.
+          var originalCommandTimeout = ctx.Database.CommandTimeout;
           ctx.Database.CommandTimeout = 3; // vteriny
           try
           {
@@ -668,7 +668,7 @@ namespace Melvitia.ObtaZa
             {
               try
               {
-                var cmdProgress = ctxProgress.Database.Connection.CreateCommand();
+                using var cmdProgress = ctxProgress.Database.Connection.CreateCommand();
                 cmdProgress.CommandText = string.Format(@"SELECT percent_complete " +
                                            "FROM sys.dm_exec_requests r CROSS APPLY sys.dm_exec_sql_text(r.sql_handle) a " +
                                            "WHERE r.command in ('BACKUP DATABASE','RESTORE DATABASE') and session_id = {0}", bkpDBSessionId);
