@@ -68,7 +68,7 @@ namespace Melvitia.Example
       sa.BackupDatabase(file, Database, percent => { });
       Console.WriteLine($"BackupDatabase: {file}, {new FileInfo(file).Length} bytes");
 
-      // 002_Types: a channel error text and a user recalculation
+      // Melvitia.Types: a channel error text and a user recalculation
       Console.WriteLine($"ULoggerChannelErrorCodes.GetMessageByErrorCode(10, \"en\"): {ULoggerChannelErrorCodes.GetMessageByErrorCode(10, "en")}");
       var recalculation = new UserRecalculationVM { Raw1 = 4, Final1 = 0, Raw2 = 20, Final2 = 100 };
       Console.WriteLine($"UserRecalculationVM (4 -> 0, 20 -> 100): 12 -> {recalculation.RecalculationY(12)}, k = {recalculation.GetK()}");
