@@ -346,7 +346,7 @@ namespace Melvitia.ObtaZa
                 SqlParameter paramdescription = new SqlParameter("@description", SqlDbType.VarChar) { Value = description ?? (object)DBNull.Value };
                 SqlParameter paramdata_unit = new SqlParameter("@data_unit", SqlDbType.VarChar) { Value = data_unit ?? (object)DBNull.Value };
                 SqlParameter paramdecimal_places = new SqlParameter("@decimal_places", SqlDbType.TinyInt) { Value = decimal_places ?? (object)DBNull.Value };
-                SqlParameter paramcomputed = new SqlParameter("@coputed", SqlDbType.Bit) { Value = computed ?? (object)DBNull.Value };
+                SqlParameter paramcomputed = new SqlParameter("@computed", SqlDbType.Bit) { Value = computed ?? (object)DBNull.Value };
                 SqlParameter parambin_desc_0 = new SqlParameter("@bin_desc_0", SqlDbType.VarChar) { Value = bin_desc_0 ?? (object)DBNull.Value };
                 SqlParameter parambin_desc_1 = new SqlParameter("@bin_desc_1", SqlDbType.VarChar) { Value = bin_desc_1 ?? (object)DBNull.Value };
                 SqlParameter parambinary = new SqlParameter("@binary", SqlDbType.Bit) { Value = binary ?? (object)DBNull.Value };
@@ -355,7 +355,7 @@ namespace Melvitia.ObtaZa
                 SqlParameter paramid_data_type = new SqlParameter("@id_data_type", SqlDbType.Int) { Direction = ParameterDirection.Output };
 
                 ((IObjectContextAdapter)this).ObjectContext.ExecuteStoreCommand(TransactionalBehavior.EnsureTransaction,
-                "EXECUTE @RC = [dldb_writer].[procInsertLoggerChannel] @serial_number, @phys_chan_number, @description, @data_unit, @decimal_places, @coputed, @bin_desc_0 ,@bin_desc_1, @binary, @id_source, @id_virtual_channel OUTPUT, @id_data_type OUTPUT",
+                "EXECUTE @RC = [dldb_writer].[procInsertLoggerChannel] @serial_number, @phys_chan_number, @description, @data_unit, @decimal_places, @computed, @bin_desc_0 ,@bin_desc_1, @binary, @id_source, @id_virtual_channel OUTPUT, @id_data_type OUTPUT",
                 paramrc, paramserial_number, paramphys_chan_number, paramdescription, paramdata_unit, paramdecimal_places, paramcomputed, parambin_desc_0,
                 parambin_desc_1, parambinary, paramid_source, paramid_virtual_channel, paramid_data_type);
 
@@ -795,9 +795,9 @@ namespace Melvitia.ObtaZa
             {
 
 
-                SqlParameter param1 = new SqlParameter("@id_source", SqlDbType.Int) { Value = id_source ?? (object)DBNull.Value };
-                SqlParameter param2 = new SqlParameter("@rows_cnt", SqlDbType.Int) { Value = rows_cnt ?? (object)DBNull.Value };
-                SqlParameter param3 = new SqlParameter("@enc_data", SqlDbType.Image) { Value = enc_data ?? (object)DBNull.Value };
+                SqlParameter paramid_source = new SqlParameter("@id_source", SqlDbType.Int) { Value = id_source ?? (object)DBNull.Value };
+                SqlParameter paramrows_cnt = new SqlParameter("@rows_cnt", SqlDbType.Int) { Value = rows_cnt ?? (object)DBNull.Value };
+                SqlParameter paramenc_data = new SqlParameter("@enc_data", SqlDbType.Image) { Value = enc_data ?? (object)DBNull.Value };
 
 
                 DbCommand cmd = this.Database.Connection.CreateCommand();
@@ -808,9 +808,9 @@ namespace Melvitia.ObtaZa
                 SqlParameter paramrc = new SqlParameter("@rc", SqlDbType.Int) { Direction = ParameterDirection.ReturnValue };
                 cmd.Parameters.Add(paramrc);
 
-                cmd.Parameters.Add(param1);
-                cmd.Parameters.Add(param2);
-                cmd.Parameters.Add(param3);
+                cmd.Parameters.Add(paramid_source);
+                cmd.Parameters.Add(paramrows_cnt);
+                cmd.Parameters.Add(paramenc_data);
 
                 if (this.Database.Connection.State == System.Data.ConnectionState.Closed || this.Database.Connection.State == System.Data.ConnectionState.Broken)
                 {

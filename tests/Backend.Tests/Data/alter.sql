@@ -18,7 +18,7 @@ CREATE PROCEDURE [dldb_writer].[procInsertMulChannel] @serial_number int, @phys_
 GO
 CREATE PROCEDURE [dldb_writer].[procInsertULoggerChannel] @serial_number int, @phys_chan_number int, @id_generic_data_type tinyint, @description varchar(250), @quantity_name varchar(50), @data_unit varchar(20), @decimal_places tinyint, @is_average_value bit, @bin_desc_0 varchar(50), @bin_desc_1 varchar(50), @id_data_origin tinyint, @id_source int, @id_virtual_channel int OUTPUT, @id_data_type int OUTPUT AS RETURN 0
 GO
-CREATE PROCEDURE [dldb_writer].[procInsertLoggerChannel] @serial_number int, @phys_chan_number int, @description varchar(250), @data_unit varchar(20), @decimal_places tinyint, @coputed bit, @bin_desc_0 varchar(50), @bin_desc_1 varchar(50), @binary bit, @id_source int, @id_virtual_channel int OUTPUT, @id_data_type int OUTPUT AS RETURN 0
+CREATE PROCEDURE [dldb_writer].[procInsertLoggerChannel] @serial_number int, @phys_chan_number int, @description varchar(250), @data_unit varchar(20), @decimal_places tinyint, @computed bit, @bin_desc_0 varchar(50), @bin_desc_1 varchar(50), @binary bit, @id_source int, @id_virtual_channel int OUTPUT, @id_data_type int OUTPUT AS RETURN 0
 GO
 CREATE PROCEDURE [dldb_writer].[procInsertMulDataAnalog] @id_virtual_channel int, @date_time datetime, @id_source int, @value float, @value_min float, @value_max float, @interrupt bit, @alarm_1 bit, @alarm_2 bit AS RETURN 0
 GO
