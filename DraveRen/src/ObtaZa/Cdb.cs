@@ -51,7 +51,7 @@ namespace Melvitia.ObtaZa
     string connStrWithoutDatabase;
     ConnPars connPars;
 
-    private class _2Ints
+    private class ReaderWriterRow
     {
       public int is_reader { get; set; }
       public int is_writer { get; set; }
@@ -67,10 +67,10 @@ namespace Melvitia.ObtaZa
       switch (value.State)
       {
         case (ConvertUtils.FloatStateEnum.Undefinited):
-          { return (double?)value.Value; }
+          { return value.Value; }
 
         case (ConvertUtils.FloatStateEnum.Unsupported):
-          { return -1.0E+9 - (double)value.Value; }
+          { return -1.0E+9 - value.Value; }
 
         case (ConvertUtils.FloatStateEnum.ComputationError):
           { return -1000001001.0; }
@@ -244,7 +244,7 @@ namespace Melvitia.ObtaZa
                   @"            ( (IS_MEMBER('dldb_reader') = 1) AND (IS_MEMBER('db_denydatareader') = 0) AND" + Environment.NewLine +
                   @"              (IS_MEMBER('dldb_writer') = 1) AND (IS_MEMBER('db_denydatawriter') = 0) )" + Environment.NewLine +
                   @"    THEN 1 ELSE 0 END AS is_writer" + Environment.NewLine;
-        var row = ctx.Database.SqlQuery<_2Ints>(res).First();
+        var row = ctx.Database.SqlQuery<ReaderWriterRow>(res).First();
         if (row.is_reader == 1 && row.is_writer == 1)
         {
           return CheckConnectionToDatabaseResultEnum.DbIsReadWriteAccesible;
@@ -309,15 +309,13 @@ namespace Melvitia.ObtaZa
           }
           var res = @"SELECT major, minor FROM keyVersion where version_order = (select MAX(version_order) FROM keyVersion)";
           var row = ctx.Database.SqlQuery<DbVer>(res).First();
+          if (vcres == VersionCheckResultEnum.Equals)
           {
-            if (vcres == VersionCheckResultEnum.Equals)
-            {
-              vcres = CompareApiVerDbVer(Cdb.DB_API_VER_MAJOR,
-                                         Cdb.DB_API_VER_MINOR,
-                                         row.Major,
-                                         row.Minor);
-              // jeste mi zbyva, mozna, equal
-            }
+            vcres = CompareApiVerDbVer(Cdb.DB_API_VER_MAJOR,
+                                       Cdb.DB_API_VER_MINOR,
+                                       row.Major,
+                                       row.Minor);
+            // jeste mi zbyva, mozna, equal
           }
         }
         catch
@@ -512,7 +510,7 @@ namespace Melvitia.ObtaZa
               throw new Exception("\"From\" version is different then current in constant array UPGRADE_DB_VER_LIST.");
             }
 
-            setProgress((double)(upgradeIdx + 1) / (double)(UPGRADE_DB_VER_LIST.Count()) * 100.0, 0);
+            setProgress((double)(upgradeIdx + 1) / UPGRADE_DB_VER_LIST.Count() * 100.0, 0);
 
             // check cdb version before
             if (CompareDBVer(GetVersion(ctx), dbVerFrom) == 0)
@@ -533,8 +531,8 @@ namespace Melvitia.ObtaZa
                       throw new Exception("Parts count is different then entered in \"parts count\" in header.");
                     }
 
-                    setProgress((double)(upgradeIdx + 1) / (double)(UPGRADE_DB_VER_LIST.Count()) * 100.0, 
-                                (double)(partIdx + 1) / (double)(partsCnt) * 100.0);
+                    setProgress((double)(upgradeIdx + 1) / UPGRADE_DB_VER_LIST.Count() * 100.0, 
+                                (double)(partIdx + 1) / partsCnt * 100.0);
 
                     partMs.Seek(0, SeekOrigin.Begin);
                     try
